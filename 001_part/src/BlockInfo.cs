@@ -1,0 +1,42 @@
+/// <summary>
+/// Holds an offset and a length as paired getter and setter methods.
+/// </summary>
+internal sealed class BlockInfo : bd
+{
+	private int offset;
+
+	private int length;
+
+	public BlockInfo()
+	{
+	}
+
+	public int Offset()
+	{
+		return offset;
+	}
+
+	public void Offset(int value)
+	{
+		offset = value;
+	}
+
+	public int Length()
+	{
+		return length;
+	}
+
+	public void Length(int value)
+	{
+		length = value;
+	}
+
+	/// <summary>
+	/// Always returns 4 for this type.
+	/// </summary>
+	[System.Runtime.CompilerServices.SpecialName]
+	public override byte __nfff6b6f95b170aecaaca53e0()
+	{
+		return 4;
+	}
+}

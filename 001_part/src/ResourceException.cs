@@ -1,0 +1,21 @@
+using System;
+
+/// <summary>
+/// Adds only constructors that pass through to the base type.
+/// </summary>
+internal sealed class ResourceException : gm
+{
+	public ResourceException()
+	{
+	}
+
+	public ResourceException(string message)
+		: base(message)
+	{
+	}
+
+	public ResourceException(string message, Exception innerException)
+		: base(message, innerException)
+	{
+	}
+}
