@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// What kind of frame StringResolver found at the inspected stack position.
+/// </summary>
+[Flags]
+internal enum hj
+{
+	Method = 1,
+	Authentication = 2,
+	Unknown = 4
+}
