@@ -35,7 +35,7 @@ public class UpdateDialogTests : IDisposable
 		Directory.Delete(root, true);
 	}
 
-	private static Process Start(string program, string arguments, string folder)
+	private static Process Start(string program, string arguments, string folder, string proxy = null)
 	{
 		var start = new ProcessStartInfo(program, arguments)
 		{
@@ -44,6 +44,10 @@ public class UpdateDialogTests : IDisposable
 			StandardOutputEncoding = Encoding.UTF8,
 			WorkingDirectory = folder ?? Built
 		};
+		if (proxy != null)
+		{
+			start.EnvironmentVariables["http_proxy"] = proxy;
+		}
 		return Process.Start(start);
 	}
 
@@ -66,14 +70,7 @@ public class UpdateDialogTests : IDisposable
 
 	private static Process StartHost(string host, string softId, string proxy)
 	{
-		var start = new ProcessStartInfo("mono", "UpdateHost.exe " + softId)
-		{
-			UseShellExecute = false,
-			RedirectStandardOutput = true,
-			WorkingDirectory = host
-		};
-		start.EnvironmentVariables["http_proxy"] = proxy;
-		return Process.Start(start);
+		return Start("mono", "UpdateHost.exe " + softId, host, proxy);
 	}
 
 	private static string Finish(Process process)
