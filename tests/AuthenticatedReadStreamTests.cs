@@ -49,6 +49,22 @@ public class AuthenticatedReadStreamTests
 		}
 	}
 
+	/// <summary>
+	/// A source that hands out at most 5 bytes a read, as network streams may.
+	/// </summary>
+	private sealed class TrickleStream : MemoryStream
+	{
+		public TrickleStream(byte[] data)
+			: base(data)
+		{
+		}
+
+		public override int Read(byte[] buffer, int offset, int count)
+		{
+			return base.Read(buffer, offset, Math.Min(count, 5));
+		}
+	}
+
 	private static byte[] Sealed(byte[] plain)
 	{
 		byte[] cipher = plain.Select(b => (byte)(b ^ 0x5A)).ToArray();
@@ -57,8 +73,13 @@ public class AuthenticatedReadStreamTests
 
 	private static byte[] ReadAll(byte[] source)
 	{
+		return ReadAll(new MemoryStream(source));
+	}
+
+	private static byte[] ReadAll(Stream source)
+	{
 		var result = new MemoryStream();
-		var stream = new AuthenticatedReadStream(new MemoryStream(source), new XorTransform(), CryptoStreamMode.Read);
+		var stream = new AuthenticatedReadStream(source, new XorTransform(), CryptoStreamMode.Read);
 		byte[] buffer = new byte[4096];
 		int read;
 		while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
@@ -74,6 +95,7 @@ public class AuthenticatedReadStreamTests
 		// Longer than the 1024-byte pending array and not a whole number of blocks.
 		byte[] plain = Enumerable.Range(0, 2003).Select(i => (byte)(i * 7)).ToArray();
 		Assert.Equal(plain, ReadAll(Sealed(plain)));
+		Assert.Equal(plain, ReadAll(new TrickleStream(Sealed(plain))));
 	}
 
 	[Fact]

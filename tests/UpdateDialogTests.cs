@@ -120,7 +120,80 @@ public class UpdateDialogTests : IDisposable
 	}
 
 	/// <summary>
-	/// The proxy points at a closed port, so the dialog keeps asking until the button is clicked.
+	/// A server that answers the list request with list and any other with file (404 where null),
+	/// and counts the requests.
+	/// </summary>
+	private sealed class Responder
+	{
+		private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+
+		public int Requests;
+
+		public Responder(string list, string file)
+		{
+			listener.Start();
+			new Thread(() =>
+			{
+				while (true)
+				{
+					using (TcpClient client = listener.AcceptTcpClient())
+					using (var reader = new StreamReader(client.GetStream()))
+					{
+						string request = reader.ReadLine();
+						while (reader.ReadLine() != "")
+						{
+						}
+						Requests++;
+						string body = request.Contains("update.ashx") ? list : file;
+						byte[] answer = Encoding.UTF8.GetBytes((body == null ? "HTTP/1.1 404 Not Found" : "HTTP/1.1 200 OK")
+							+ "\r\nContent-Length: " + (body ?? "").Length + "\r\nConnection: close\r\n\r\n" + body);
+						client.GetStream().Write(answer, 0, answer.Length);
+					}
+				}
+			}) { IsBackground = true }.Start();
+		}
+
+		public string Proxy => "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+	}
+
+	/// <summary>
+	/// The list is not JSON, a file is missing, or a file does not match its hash: each request that
+	/// fails is tried five times, a second apart, and then the dialog shows the error and waits.
+	/// </summary>
+	[Theory]
+	[InlineData("x", null, 5)]
+	[InlineData("{\"a.txt\":\"0CC175B9C0F1B6A831C399E269772661\"}", null, 6)]
+	[InlineData("{\"a.txt\":\"0CC175B9C0F1B6A831C399E269772661\"}", "b", 6)]
+	public void AFailingServer_IsAskedFiveTimesAndNothingIsInstalled(string list, string file, int requests)
+	{
+		var failing = new Responder(list, file);
+		string host = HostFolder();
+		File.Copy(Path.Combine(Built, "UpdateProcess.exe"), Path.Combine(host, "UpdateProcess.exe"));
+		Process process = StartHost(host, "10002", failing.Proxy);
+		for (int i = 0; i < 300 && failing.Requests < requests; i++)
+		{
+			Thread.Sleep(100);
+		}
+		Thread.Sleep(2000);
+
+		try
+		{
+			Assert.Equal(requests, failing.Requests);
+			Assert.False(process.HasExited);
+			Assert.False(File.Exists(Path.Combine(host, "Update", "a.txt")));
+			Assert.False(File.Exists(Path.Combine(host, "UpdateProcess.txt")));
+		}
+		finally
+		{
+			if (!process.HasExited)
+			{
+				process.Kill();
+			}
+		}
+	}
+
+	/// <summary>
+	/// The proxy points at a closed port, so the dialog cannot get the list and waits for the button.
 	/// </summary>
 	[Fact]
 	public void CloseButton_EndsTheDialogWithCancel()

@@ -68,6 +68,11 @@ internal sealed class AuthenticatedReadStream : CryptoStream
 				pendingStart += 16;
 				continue;
 			}
+			// A short read is not the end of the source: only a read of 0 bytes is.
+			if (read > 0)
+			{
+				continue;
+			}
 			// At end of stream, everything except the final 10 bytes is decrypted as a short last
 			// piece.
 			if (available > 10)

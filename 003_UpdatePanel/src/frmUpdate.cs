@@ -32,6 +32,7 @@ namespace UpdatePanel
                     {
                         Directory.CreateDirectory(Path.Combine(Application.StartupPath, "Update"));
                         Dictionary<string, string> files = new Dictionary<string, string>();
+                        int tries = 0;
                         while (true)
                         {
                             try
@@ -50,11 +51,20 @@ namespace UpdatePanel
                             }
                             catch
                             {
+                                if (++tries == 5)
+                                {
+                                    throw;
+                                }
+                                Thread.Sleep(1000);
                             }
                         }
                         foreach (var file in files)
                         {
                             string fname = Path.Combine(Application.StartupPath, file.Key);
+                            if (!Path.GetFullPath(fname).StartsWith(Path.GetFullPath(Application.StartupPath) + Path.DirectorySeparatorChar))
+                            {
+                                throw new InvalidDataException(string.Format("文件不在程序目录内:{0}", file.Key));
+                            }
                             bool notexist = !File.Exists(fname.ToLower().EndsWith(".exe_")? fname.Substring(0,fname.Length-1) : fname);
                             string md5 = GetFileMd5(fname.ToLower().EndsWith(".exe_") ? fname.Substring(0, fname.Length - 1) : fname);
                             bool same = md5 != file.Value;
@@ -65,6 +75,7 @@ namespace UpdatePanel
                                 string downloadUrl = string.Format("http://files.example/WeChat/App{0}/{1}",SoftId,file.Key);
                                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Application.StartupPath, "Update", file.Key)));
                                 fname = Path.Combine(Application.StartupPath, "Update", file.Key);
+                                tries = 0;
                                 while (true)
                                 {
                                     try
@@ -77,13 +88,18 @@ namespace UpdatePanel
                                         }
                                         else
                                         {
-                                            Log = string.Format("文件Hash:{0}校验失败{1}:{2}...", file.Key, md5, file.Value);
-                                            Thread.Sleep(1000);
+                                            File.Delete(fname);
+                                            throw new InvalidDataException(string.Format("文件Hash:{0}校验失败{1}:{2}...", file.Key, md5, file.Value));
                                         }
                                         break;
                                     }
                                     catch
                                     {
+                                        if (++tries == 5)
+                                        {
+                                            throw;
+                                        }
+                                        Thread.Sleep(1000);
                                     }
                                 }
                             }
@@ -101,6 +117,7 @@ namespace UpdatePanel
                                         {
                                             p.Kill();
                                         }
+                                        p.Dispose();
                                     }
                                     FileInfo to = new FileInfo(f);
                                     to.CopyTo(Path.Combine(Application.StartupPath, "UpdateProcess.exe"), true);
