@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -459,7 +460,7 @@ internal static partial class StringResolver
 				// initState is used once and then cleared, so the setup cannot fold it in twice.
 				key = initState;
 				initState = 0;
-				long ticks = bg.zb();
+				long ticks = DateTime.Now.Ticks;
 				key ^= (int)(uint)ticks;
 				key ^= salt + -1933620943 ^ mix;
 				int start = key;
@@ -468,22 +469,22 @@ internal static partial class StringResolver
 				int counter = -1543553286 + salt - mix;
 				ushort rnd = (ushort)(product - (salt + 2105735342 ^ mix) ^ 435721468 - salt + mix);
 				int seedValue = rnd;
-				hq<int> sequence = ((fp<int>)new br.bu(1543388277 ^ salt | mix)
+				IEnumerator<int> sequence = new Sequences.SingleValue(1543388277 ^ salt | mix)
 				{
-					abf = seedValue
-				}).__n36b5a420292b194685e4690b();
+					Value = seedValue
+				}.GetEnumerator();
 				try
 				{
-					while (sequence.__nf488cc75923aae4e6d704ca0())
+					while (sequence.MoveNext())
 					{
-						int item = sequence.__n511f135299497fd1137c0286();
+						int item = sequence.Current;
 						rnd = (ushort)(rnd ^ (item - counter));
 						counter -= 3 + (rnd >> 8);
 					}
 				}
 				finally
 				{
-					sequence?.__n54630d426985ef7a04944847();
+					sequence?.Dispose();
 				}
 				int mixed = rnd;
 				key ^= 1489296733 - salt - mix + ~~-~-~-~-(-~-~~-~(-1488581439 + salt ^ mix));
