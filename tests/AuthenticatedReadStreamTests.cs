@@ -10,7 +10,7 @@ public class AuthenticatedReadStreamTests
 	/// The caller's transform: XORs each byte with 0x5A, and its tag is the first 10 bytes of the
 	/// MD5 of all the bytes it was given.
 	/// </summary>
-	private sealed class XorTransform : an
+	private sealed class XorTransform : IAuthenticatedTransform
 	{
 		private readonly MemoryStream seen = new MemoryStream();
 
@@ -39,7 +39,7 @@ public class AuthenticatedReadStreamTests
 			return output;
 		}
 
-		public byte[] wi()
+		public byte[] GetTag()
 		{
 			return MD5.Create().ComputeHash(seen.ToArray()).Take(10).ToArray();
 		}

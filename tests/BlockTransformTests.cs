@@ -14,7 +14,7 @@ public class BlockTransformTests
 
 		public override string Name() => "AddOne";
 
-		public override void Initialize(bool forEncryption, fn parameters)
+		public override void Initialize(bool forEncryption, ICipherParameters parameters)
 		{
 		}
 

@@ -10,7 +10,7 @@ internal sealed class AuthenticatedReadStream : CryptoStream
 {
 	private Stream source;
 
-	private an cipher;
+	private IAuthenticatedTransform cipher;
 
 	private byte[] pending;
 
@@ -20,7 +20,7 @@ internal sealed class AuthenticatedReadStream : CryptoStream
 
 	private int lookahead;
 
-	public AuthenticatedReadStream(Stream stream, an transform, CryptoStreamMode mode)
+	public AuthenticatedReadStream(Stream stream, IAuthenticatedTransform transform, CryptoStreamMode mode)
 		: base(stream, transform, mode)
 	{
 		source = stream;
@@ -90,7 +90,7 @@ internal sealed class AuthenticatedReadStream : CryptoStream
 			}
 			// The tag from the cipher must equal the trailing 10 bytes exactly. Any mismatch
 			// throws, after the data has already been written to buffer.
-			byte[] tag = cipher.wi();
+			byte[] tag = cipher.GetTag();
 			for (int j = 0; j < 10; j++)
 			{
 				if (tag[j] != pending[pendingStart + j])

@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds an offset and a length as paired getter and setter methods.
 /// </summary>
-internal sealed class BlockInfo : bd
+internal sealed class BlockInfo : BlockInfoBase
 {
 	private int offset;
 
@@ -35,7 +35,7 @@ internal sealed class BlockInfo : bd
 	/// Always returns 4 for this type.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	public override byte __nfff6b6f95b170aecaaca53e0()
+	public override byte Kind()
 	{
 		return 4;
 	}

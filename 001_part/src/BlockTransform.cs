@@ -5,11 +5,11 @@ using System.Security.Cryptography;
 /// Common base for block ciphers. The array overloads forward to the offset/length forms, which
 /// subclasses implement.
 /// </summary>
-internal abstract class BlockTransform : gn
+internal abstract class BlockTransform : IBlockTransform
 {
     public abstract string Name();
 
-    public abstract void Initialize(bool forEncryption, fn parameters);
+    public abstract void Initialize(bool forEncryption, ICipherParameters parameters);
 
     public abstract int GetBlockSize();
 
@@ -38,8 +38,8 @@ internal abstract class BlockTransform : gn
     }
 
     /// <summary>
-    /// A null result counts as 0 bytes written. The output must have room from outputOffset, or ho
-    /// is thrown before anything is copied.
+    /// A null result counts as 0 bytes written. The output must have room from outputOffset, or
+    /// OutputLengthException is thrown before anything is copied.
     /// </summary>
     public virtual int EncryptTo(byte[] input, int offset, int length, byte[] output, int outputOffset)
     {
@@ -51,7 +51,7 @@ internal abstract class BlockTransform : gn
 
         if (outputOffset + result.Length > output.Length)
         {
-            throw new ho(StringResolver.GetString(-1865735217));
+            throw new OutputLengthException(StringResolver.GetString(-1865735217));
         }
 
         result.CopyTo(output, outputOffset);
@@ -71,7 +71,7 @@ internal abstract class BlockTransform : gn
         byte[] result = Finish();
         if (outputOffset + result.Length > output.Length)
         {
-            throw new ho(StringResolver.GetString(-1865735217));
+            throw new OutputLengthException(StringResolver.GetString(-1865735217));
         }
 
         result.CopyTo(output, outputOffset);

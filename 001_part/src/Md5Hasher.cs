@@ -84,11 +84,11 @@ internal sealed class Md5Hasher
 
         // These four values are the standard MD5 starting state, and they must be set before the
         // first block.
-        eb state = default(eb);
-        state.arx = 1732584193u;
-        state.ary = 4023233417u;
-        state.arz = 2562383102u;
-        state.asa = 271733878u;
+        Md5State state = default(Md5State);
+        state.A = 1732584193u;
+        state.B = 4023233417u;
+        state.C = 2562383102u;
+        state.D = 271733878u;
         int offset;
         // The loop stops with 0 to 63 bytes left; an empty array goes straight to FinishBlock with
         // offset 0.
@@ -105,7 +105,7 @@ internal sealed class Md5Hasher
     /// Precondition: length is below 64, so the tail, the 0x80 byte and the 8-byte length fit in
     /// one or two blocks.
     /// </summary>
-    internal static byte[] FinishBlock(byte[] data, int offset, int length, eb state, long bitLength)
+    internal static byte[] FinishBlock(byte[] data, int offset, int length, Md5State state, long bitLength)
     {
         byte[] block = new byte[64];
         byte[] lengthBytes = BitConverter.GetBytes(bitLength);
@@ -130,23 +130,23 @@ internal sealed class Md5Hasher
         // The digest is the four state words in order, each written in BitConverter's byte order,
         // which is little-endian on the usual .NET hosts.
         byte[] digest = new byte[16];
-        Array.Copy(BitConverter.GetBytes(state.arx), 0, digest, 0, 4);
-        Array.Copy(BitConverter.GetBytes(state.ary), 0, digest, 4, 4);
-        Array.Copy(BitConverter.GetBytes(state.arz), 0, digest, 8, 4);
-        Array.Copy(BitConverter.GetBytes(state.asa), 0, digest, 12, 4);
+        Array.Copy(BitConverter.GetBytes(state.A), 0, digest, 0, 4);
+        Array.Copy(BitConverter.GetBytes(state.B), 0, digest, 4, 4);
+        Array.Copy(BitConverter.GetBytes(state.C), 0, digest, 8, 4);
+        Array.Copy(BitConverter.GetBytes(state.D), 0, digest, 12, 4);
         return digest;
     }
 
     /// <summary>
     /// One MD5 compression of the 64 bytes at offset; state is updated in place.
     /// </summary>
-    internal static void ProcessBlock(byte[] data, ref eb state, int offset)
+    internal static void ProcessBlock(byte[] data, ref Md5State state, int offset)
     {
         uint[] block = ToWords(data, offset);
-        uint hashA = state.arx;
-        uint hashB = state.ary;
-        uint hashC = state.arz;
-        uint hashD = state.asa;
+        uint hashA = state.A;
+        uint hashB = state.B;
+        uint hashC = state.C;
+        uint hashD = state.D;
         // The 64 steps run in four rounds of 16. Word order, shift amounts and constants must
         // match MD5 exactly, or every digest changes.
         hashA = RoundF(hashA, hashB, hashC, hashD, block[0], 7, 3614090360u);
@@ -215,10 +215,10 @@ internal sealed class Md5Hasher
         hashB = RoundI(hashB, hashC, hashD, hashA, block[9], 21, 3951481745u);
         // Adding the block result onto the incoming state chains blocks; uint addition wraps
         // silently without a checked context.
-        state.arx = hashA + state.arx;
-        state.ary = hashB + state.ary;
-        state.arz = hashC + state.arz;
-        state.asa = hashD + state.asa;
+        state.A = hashA + state.A;
+        state.B = hashB + state.B;
+        state.C = hashC + state.C;
+        state.D = hashD + state.D;
     }
 
     private static uint RoundF(uint target, uint x, uint y, uint z, uint word, int shift, uint constant)

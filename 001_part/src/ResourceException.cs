@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Adds only constructors that pass through to the base type.
 /// </summary>
-internal sealed class ResourceException : gm
+internal sealed class ResourceException : ResourceExceptionBase
 {
 	public ResourceException()
 	{

@@ -299,7 +299,7 @@ internal static partial class StringResolver
 
 	private static ResourceStreamReader reader;
 
-	private static hj callerFlags;
+	private static CallerKind callerFlags;
 
 	/// <summary>
 	/// Runs once per AppDomain. It records in callerFlags what kind of frame sits at the inspected
@@ -325,26 +325,26 @@ internal static partial class StringResolver
 		Type type = methodBase?.DeclaringType;
 		if (type == typeof(RuntimeMethodHandle))
 		{
-			callerFlags |= hj.Method;
+			callerFlags |= CallerKind.Method;
 			check ^= (salt ^ 158042827) - mix + frameIndex;
 		}
 		else if (type == null)
 		{
 			if (IsTrustedCaller(stackTrace, callerIndex))
 			{
-				callerFlags |= hj.Authentication;
+				callerFlags |= CallerKind.Authentication;
 				check ^= -~-~~-~-~-~(-152686582 - salt + mix) - frameIndex;
 			}
 			else
 			{
-				callerFlags |= hj.Unknown;
+				callerFlags |= CallerKind.Unknown;
 				check ^= ~-~-(-~~-~-~(salt + -311654198 ^ mix));
 			}
 		}
 		else
 		{
 			check ^= ~-(-~-~-~~-~(-152686580 - salt + mix)) - frameIndex;
-			callerFlags |= hj.Authentication;
+			callerFlags |= CallerKind.Authentication;
 		}
 
 		initState = check + initState;

@@ -1,6 +1,6 @@
 /// <summary>
 /// Implemented by BlockTransform; nothing calls through it.
 /// </summary>
-internal interface gn
+internal interface IBlockTransform
 {
 }

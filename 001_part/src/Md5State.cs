@@ -1,13 +1,13 @@
 /// <summary>
 /// The four MD5 state words that Md5Hasher chains from block to block.
 /// </summary>
-internal struct eb
+internal struct Md5State
 {
-	public uint arx;
+	public uint A;
 
-	public uint ary;
+	public uint B;
 
-	public uint arz;
+	public uint C;
 
-	public uint asa;
+	public uint D;
 }

@@ -1,6 +1,6 @@
 /// <summary>
 /// The parameters handed to BlockTransform.Initialize.
 /// </summary>
-internal interface fn
+internal interface ICipherParameters
 {
 }

@@ -4,7 +4,7 @@ using System;
 /// What kind of frame StringResolver found at the inspected stack position.
 /// </summary>
 [Flags]
-internal enum hj
+internal enum CallerKind
 {
 	Method = 1,
 	Authentication = 2,

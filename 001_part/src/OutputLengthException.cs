@@ -3,9 +3,9 @@ using System;
 /// <summary>
 /// Thrown by BlockTransform when the output array is too short.
 /// </summary>
-internal class ho : Exception
+internal class OutputLengthException : Exception
 {
-	public ho(string message)
+	public OutputLengthException(string message)
 		: base(message)
 	{
 	}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Base of BlockInfo.
+/// </summary>
+internal abstract class BlockInfoBase
+{
+	public abstract byte Kind();
+}
