@@ -264,10 +264,10 @@ internal sealed class Md5Hasher
         uint[] words = new uint[16];
         for (int i = 0; i < 16; i++)
         {
-            words[i] = (uint)data[offset + i * 4];
-            words[i] = words[i] + (uint)((uint)data[offset + i * 4 + 1] << 8);
-            words[i] = words[i] + (uint)((uint)data[offset + i * 4 + 2] << 16);
-            words[i] = words[i] + (uint)((uint)data[offset + i * 4 + 3] << 24);
+            words[i] = data[offset + i * 4];
+            words[i] = words[i] + ((uint)data[offset + i * 4 + 1] << 8);
+            words[i] = words[i] + ((uint)data[offset + i * 4 + 2] << 16);
+            words[i] = words[i] + ((uint)data[offset + i * 4 + 3] << 24);
         }
 
         return words;

@@ -187,7 +187,7 @@ internal static partial class StringResolver
 		public short ReadInt16()
 		{
 			FillBuffer(2);
-			return (short)((int)buffer[0] | ((int)buffer[1] << 8));
+			return (short)(buffer[0] | (buffer[1] << 8));
 		}
 
 		public int ReadInt32()
@@ -461,10 +461,9 @@ internal static partial class StringResolver
 				key = initState;
 				initState = 0;
 				long ticks = DateTime.Now.Ticks;
-				key ^= (int)(uint)ticks;
+				key ^= (int)ticks;
 				key ^= salt + -1933620943 ^ mix;
-				int start = key;
-				packed = start;
+				packed = key;
 				int product = packed * (1488586968 - salt - mix) % (1494740550 ^ salt ^ mix);
 				int counter = -1543553286 + salt - mix;
 				ushort rnd = (ushort)(product - (salt + 2105735342 ^ mix) ^ 435721468 - salt + mix);
@@ -567,18 +566,15 @@ internal static partial class StringResolver
 			// After the flag bits are tested, they are masked off so header holds the payload byte
 			// count.
 			header &= -1757017132 + salt ^ mix;
-			byte[] readKey = keyBytes;
 			byte[] encoded = reader.ReadBytes(header);
-			byte[] keyData = readKey;
-			byte xorByte = keyData[1];
+			byte xorByte = keyBytes[1];
 			int dataLength = encoded.Length;
 			// Each output byte depends on the previous ciphertext byte and a 16-bit value from the
 			// generator, which advances every second byte. Decoding must therefore run front to
 			// back.
 			byte previous = (byte)(11 + dataLength ^ 7 + xorByte);
-			uint lcg = (uint)(keyData[0] | (keyData[2] << 8)) + ((uint)previous << 3);
+			uint lcg = (uint)(keyBytes[0] | (keyBytes[2] << 8)) + ((uint)previous << 3);
 			ushort stream16 = 0;
-			byte[] data = encoded;
 			for (int index = 0; index < dataLength; index++)
 			{
 				if ((1 & index) == 0)
@@ -588,8 +584,8 @@ internal static partial class StringResolver
 				}
 				byte rndByte = (byte)stream16;
 				stream16 >>= 8;
-				byte current = data[index];
-				data[index] = (byte)(xorByte ^ current ^ 3 + previous ^ rndByte);
+				byte current = encoded[index];
+				encoded[index] = (byte)(xorByte ^ current ^ 3 + previous ^ rndByte);
 				previous = current;
 			}
 			byte[] decoded = encoded;

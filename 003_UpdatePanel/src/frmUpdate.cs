@@ -110,8 +110,7 @@ namespace UpdatePanel
                             {
                                 try
                                 {
-                                    Process[] ps = Process.GetProcesses();
-                                    foreach (var p in ps)
+                                    foreach (var p in Process.GetProcesses())
                                     {
                                         if (p.ProcessName.ToLower().Contains("updateprocess"))
                                         {
@@ -119,8 +118,7 @@ namespace UpdatePanel
                                         }
                                         p.Dispose();
                                     }
-                                    FileInfo to = new FileInfo(f);
-                                    to.CopyTo(Path.Combine(Application.StartupPath, "UpdateProcess.exe"), true);
+                                    new FileInfo(f).CopyTo(Path.Combine(Application.StartupPath, "UpdateProcess.exe"), true);
                                 }
                                 catch
                                 {
