@@ -27,7 +27,7 @@ namespace UpdatePanel
                 Log = "正在连接升级服务器...";
                 try
                 {
-                    bool upd = true;
+                    bool upToDate = true;
                     using (WebClient client = new WebClient())
                     {
                         Directory.CreateDirectory(Path.Combine(Application.StartupPath, "Update"));
@@ -67,10 +67,10 @@ namespace UpdatePanel
                             }
                             bool notexist = !File.Exists(fname.ToLower().EndsWith(".exe_")? fname.Substring(0,fname.Length-1) : fname);
                             string md5 = GetFileMd5(fname.ToLower().EndsWith(".exe_") ? fname.Substring(0, fname.Length - 1) : fname);
-                            bool same = md5 != file.Value;
-                            if (notexist || same)
+                            bool differs = md5 != file.Value;
+                            if (notexist || differs)
                             {
-                                upd = false;
+                                upToDate = false;
                                 Log = string.Format("正在升级文件:{0}...", file.Key);
                                 string downloadUrl = string.Format("http://files.example/WeChat/App{0}/{1}",SoftId,file.Key);
                                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Application.StartupPath, "Update", file.Key)));
@@ -129,7 +129,7 @@ namespace UpdatePanel
                         }
                     }
 
-                    if (upd)
+                    if (upToDate)
                     {
                         Log = "软件是最新版本,正在启动软件...";
                         Thread.Sleep(2000);
@@ -144,15 +144,15 @@ namespace UpdatePanel
                         Thread.Sleep(2000);
 
                         //启动自己版本的UpdateProcess重启软件
-                        string me = Path.Combine(Application.StartupPath, "UpdateProcess.exe");
-                        if (File.Exists(me))
+                        string updateProcess = Path.Combine(Application.StartupPath, "UpdateProcess.exe");
+                        if (File.Exists(updateProcess))
                         {
                             Process p = new Process();
                             p.StartInfo = new ProcessStartInfo()
                             {
                                 CreateNoWindow = true,
                                 UseShellExecute = false,
-                                FileName= me,
+                                FileName= updateProcess,
                                 Arguments = Process.GetCurrentProcess().ProcessName
                             };
                             p.Start();
@@ -203,7 +203,7 @@ namespace UpdatePanel
         }
         public string SoftId = "10002";
 
-        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button btnClose;
         private System.Windows.Forms.Label lbText;
 
         protected override void Dispose(bool disposing)
@@ -217,19 +217,19 @@ namespace UpdatePanel
 
         private void InitializeComponent()
         {
-            this.button2 = new System.Windows.Forms.Button();
+            this.btnClose = new System.Windows.Forms.Button();
             this.lbText = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
-            // button2
+            // btnClose
             // 
-            this.button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button2.Location = new System.Drawing.Point(220, 99);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(75, 23);
-            this.button2.TabIndex = 8;
-            this.button2.Text = "关闭";
-            this.button2.UseVisualStyleBackColor = true;
+            this.btnClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnClose.Location = new System.Drawing.Point(220, 99);
+            this.btnClose.Name = "btnClose";
+            this.btnClose.Size = new System.Drawing.Size(75, 23);
+            this.btnClose.TabIndex = 8;
+            this.btnClose.Text = "关闭";
+            this.btnClose.UseVisualStyleBackColor = true;
             // 
             // lbText
             // 
@@ -247,7 +247,7 @@ namespace UpdatePanel
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(521, 147);
-            this.Controls.Add(this.button2);
+            this.Controls.Add(this.btnClose);
             this.Controls.Add(this.lbText);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;
